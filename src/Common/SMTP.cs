@@ -115,7 +115,18 @@ namespace Common
                 SMTPServer.Credentials = new System.Net.NetworkCredential(myUserName, Password, Domain);
             }
 
-            SMTPServer.Send(MailMsg);
+            try
+            {
+                SMTPServer.Send(MailMsg);
+            }
+            finally
+            {
+                // The attachments are disposed too, as Mono's MailMessage.Dispose leaves their
+                // files open.
+                MailMsg.Attachments.Dispose();
+                MailMsg.Dispose();
+                SMTPServer.Dispose();
+            }
         }
         #endregion
     }
