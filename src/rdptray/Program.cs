@@ -22,7 +22,7 @@ namespace rdptray
             {
                 // Only the first argument is checked; any other value falls through and the
                 // program exits without showing anything.
-                if (args[0].ToString().ToUpper() == "/?")
+                if (args[0].ToUpper() == "/?")
                 {
                     //show about window
                     Application.Run(new Common.Forms.About(System.Windows.Forms.FormStartPosition.CenterScreen));
@@ -30,7 +30,7 @@ namespace rdptray
                 }
                 // The help page opens in whatever program handles .html files, and the process
                 // then ends without a message loop.
-                if (args[0].ToString().ToUpper() == "/H")
+                if (args[0].ToUpper() == "/H")
                 {
                     //show help window
                     try
