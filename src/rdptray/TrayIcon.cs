@@ -17,14 +17,13 @@ namespace rdptray
 
         public void Start()
         {
-            string[] res = Assembly.GetExecutingAssembly().GetManifestResourceNames();
-            foreach (string t in res)
+            foreach (string resourceName in Assembly.GetExecutingAssembly().GetManifestResourceNames())
             {
                 // Takes the first embedded resource whose name starts with the entry assembly's
                 // name and ends in .ico, ignoring case; if none matches the icon stays unset.
-                if (t.StartsWith(Assembly.GetEntryAssembly().GetName().Name + ".") && t.ToUpper().EndsWith(".ICO"))
+                if (resourceName.StartsWith(Assembly.GetEntryAssembly().GetName().Name + ".") && resourceName.ToUpper().EndsWith(".ICO"))
                 {
-                    appIcon.Icon = new System.Drawing.Icon(GetType().Assembly.GetManifestResourceStream(t));
+                    appIcon.Icon = new System.Drawing.Icon(GetType().Assembly.GetManifestResourceStream(resourceName));
                     break;
                 }
             }
@@ -60,12 +59,11 @@ namespace rdptray
             // Clearing first lets Refresh call this again without duplicating entries.
             sysTrayMenu.MenuItems.Clear();
 
-            ArrayList s = rdpCommon.rdpComputers();
-            foreach (string f in s)
+            foreach (string computer in rdpCommon.rdpComputers())
             {
                 // Each computer's name is both the menu caption and the value handed to
                 // rdpSessionStart.
-                sysTrayMenu.MenuItems.Add(new MenuItem(f, new EventHandler(mnuComputer_Click)));
+                sysTrayMenu.MenuItems.Add(new MenuItem(computer, new EventHandler(mnuComputer_Click)));
             }
             // Fixed commands always follow the computer list, so with no saved computers the menu
             // opens with a separator.

@@ -16,21 +16,21 @@ namespace rdptray
         /// </summary>
         public static ArrayList rdpComputers()
         {
-            ArrayList s = new ArrayList();
+            ArrayList computers = new ArrayList();
             RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Terminal Server Client\Default");
             if (key != null)
             {
                 for (int i = 0; i < 10; i++)
                 {
-                    string f = key.GetValue("MRU" + i) as string;
-                    if (f != null && f.Trim() != "")
+                    string computer = key.GetValue("MRU" + i) as string;
+                    if (computer != null && computer.Trim() != "")
                     {
-                        s.Add(f);
+                        computers.Add(computer);
                     }
                 }
                 key.Close();
             }
-            return s;
+            return computers;
         }
 
         /// <summary>
