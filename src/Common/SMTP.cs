@@ -106,9 +106,9 @@ namespace Common
                 myUserName = UserName;
                 if (UserName.Contains(@"\"))
                 {
-                    string[] DU = UserName.Split(@"\".ToCharArray());
-                    Domain = DU[0];
-                    myUserName = DU[1];
+                    string[] DomainUser = UserName.Split(@"\".ToCharArray());
+                    Domain = DomainUser[0];
+                    myUserName = DomainUser[1];
                 }
                 // Credentials are set only when a user name is given; otherwise the client sends
                 // without authentication.
